@@ -5,6 +5,7 @@ using Brimelin.Base;
 using Brimelin.Enum;
 using Brimelin.Manager;
 using Brimelin.Tool;
+using Brimelin.Enemy;
 
 /// <summary>
 /// Stage where an enemy appears, then the floor breaks and the player falls. The broken-floor flag

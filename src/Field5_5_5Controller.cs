@@ -6,6 +6,7 @@ using UnityEngine.SceneManagement;
 using Brimelin.Enum;
 using Brimelin.Manager;
 using Brimelin.Tool;
+using Brimelin.Enemy;
 
 /// <summary>
 /// Stage where tapping the hand raises it and releases the chasing enemy. The hand-up flag only

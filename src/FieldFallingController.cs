@@ -3,7 +3,6 @@ using Brimelin.Base;
 using Brimelin.Enemy;
 using Brimelin.Enum;
 using Brimelin.Manager;
-using Brimelin.Model;
 using UnityEngine;
 using UnityEngine.SceneManagement;
 

@@ -5,7 +5,6 @@ using Brimelin.Class;
 using Brimelin.Enum;
 using Brimelin.Base;
 using System;
-using Brimelin.Interface;
 
 namespace Brimelin.Manager
 {

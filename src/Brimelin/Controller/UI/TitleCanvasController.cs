@@ -17,6 +17,17 @@ namespace Brimelin.Controller.UI
         private Animation UIAnim; // UIアニメーション
 
         /// <summary>
+        /// シーン読み込み時に呼ばれる処理
+        /// </summary>
+        private void Start()
+        {
+            OnSceneLoadBefore();
+            SoundManager.I.OnPlay(SoundEnum.BGM_TITLE);
+            SceneLoadManager.IsSceneLoaded = true;
+            SceneLoadManager.I.OnSceneLoadAnimationEndCallBack(OnSceneLoadAfter);
+        }
+
+        /// <summary>
         /// シーン読み込み前に呼ばれる処理
         /// </summary>
         public void OnSceneLoadBefore()

@@ -1,0 +1,13 @@
+namespace Brimelin.Enum
+{
+    /// <summary>
+    /// カメラの初期化位置
+    /// </summary>
+    public enum CameraPositionEnum
+    {
+        DEFALUT,
+        RIGHT,
+        LEFT,
+        CENTER,
+    }
+}

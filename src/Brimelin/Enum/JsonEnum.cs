@@ -1,0 +1,12 @@
+namespace Brimelin.Enum
+{
+    /// <summary>
+    /// 設定ファイルの種類
+    /// </summary>
+    public enum JsonEnum
+    {
+        SOUND,
+        FIELD,
+        TEXT,
+    }
+}

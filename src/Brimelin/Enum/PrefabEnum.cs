@@ -1,0 +1,13 @@
+namespace Brimelin.Enum
+{
+    /// <summary>
+    /// プレハブの種類
+    /// </summary>
+    public enum PrefabEnum
+    {
+        FIELD,
+        CHARACTER,
+        OBJECT,
+        UI,
+    }
+}
