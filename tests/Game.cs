@@ -23,6 +23,7 @@ namespace Tests
             Game.Reset();
             Application.persistentDataPath = Path.Combine(Path.GetTempPath(), "brimelin-tests", Guid.NewGuid().ToString("N"));
             Assets.Register();
+            Fields.Register();
         }
 
         protected static PlayerController Player { get { return GameManager.MainSceneData.PlayerCtrl; } }

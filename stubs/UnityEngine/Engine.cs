@@ -95,13 +95,14 @@ namespace UnityEngine
                 b.m_Started = true;
                 if (Invoke(b, "Start") is IEnumerator routine) StartCoroutine(b, routine);
             }
+            // As in Unity, physics (the trigger overlaps) steps after Start and before Update.
+            RunTriggers();
             foreach (var b in behaviours.Where(b => b.m_Started && Running(b))) Invoke(b, "Update");
             StepCoroutines();
             foreach (var a in FindAll<Animation>().Where(a => a.enabled)) a.Advance(deltaTime);
             foreach (var d in FindAll<Playables.PlayableDirector>().Where(d => d.enabled)) d.Advance(deltaTime);
             foreach (var s in FindAll<AudioSource>()) s.Advance(deltaTime);
             RunSceneOps();
-            RunTriggers();
             foreach (var b in FindAll<MonoBehaviour>().Where(b => b.enabled && b.m_Started)) Invoke(b, "OnGUI");
             foreach (var obj in s_Destroy.ToArray()) Kill(obj);
             s_Destroy.Clear();
@@ -336,6 +337,7 @@ namespace UnityEngine
             try
             {
                 copy = CloneTree(source, null, map);
+                copy.name = source.name + "(Clone)";
                 foreach (var pair in map.ToArray())
                 {
                     if (pair.Key is Component c && !(c is Transform)) CopyFields(c, pair.Value, c.GetType(), map);
