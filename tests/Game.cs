@@ -76,6 +76,20 @@ namespace Tests
             Engine.Run(4.5f);
         }
 
+        /// <summary>Runs frames until the condition holds, at most the given seconds.</summary>
+        public static void RunUntil(Func<bool> condition, float seconds = 20f)
+        {
+            for (int i = 0; i < seconds * 60f && !condition(); i++) Engine.Frame();
+            Assert.True(condition(), "not reached in " + seconds + " s");
+        }
+
+        /// <summary>Runs until the field is shown, its fade has ended and the player has control.</summary>
+        public static void WaitForField<T>() where T : Component
+        {
+            RunUntil(() => Engine.FindAll<T>().Any() && SceneLoadManager.IsSwitchAnimationEnded
+                && GameManager.MainSceneData.PlayerCtrl != null && GameManager.MainSceneData.PlayerCtrl.IsTouchControllEnabled);
+        }
+
         public static void Click(string name)
         {
             var button = Engine.FindAll<Button>().First(b => b.name == name);

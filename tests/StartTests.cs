@@ -56,7 +56,7 @@ namespace Tests
 
             Game.Click("DataDeleteNoButton");
             Engine.Run(0.5f);
-            Assert.Empty(Engine.FindAll<Button>().Where(b => b.name == "DataDeleteYesButton"));
+            Assert.DoesNotContain(Engine.FindAll<Button>(), b => b.name == "DataDeleteYesButton");
             Assert.Equal(GameEventEnum.TITLE, GameManager.CurrentGameEvent);
             Assert.Equal("2", DataManager.CurrentFieldKey);
 
@@ -127,7 +127,7 @@ namespace Tests
             Assert.False(DataManager.IsField1PrologueEnded);
 
             Engine.Run(6f);
-            Assert.Empty(Engine.FindAll<SpriteRenderer>().Where(s => s.name == "Mother"));
+            Assert.DoesNotContain(Engine.FindAll<SpriteRenderer>(), s => s.name == "Mother");
             Assert.Equal(new Vector3(-0.94f, 3.09f, 0f), Player.transform.position);
             Assert.True(Player.IsTouchControllEnabled);
             Assert.True(DataManager.IsField1PrologueEnded);
@@ -145,7 +145,7 @@ namespace Tests
             Assert.Equal(GameEventEnum.ENDING, GameManager.CurrentGameEvent);
             Engine.Run(3f);
             Assert.NotNull(Engine.FindAll<SpriteRenderer>().SingleOrDefault(s => s.name == "Mother"));
-            Assert.Empty(Engine.FindAll<Transform>().Where(t => t.name == "DoorL"));
+            Assert.DoesNotContain(Engine.FindAll<Transform>(), t => t.name == "DoorL");
             Assert.True(DataManager.IsField1EndingEnded);
             Assert.Empty(Engine.FindAll<EndingUIController>());
             Assert.False(Game.Find<Button>("HintButton").interactable);
