@@ -16,7 +16,7 @@ namespace Tests
     /// Each test starts from a fresh engine, fresh game statics and a fresh save file, with the
     /// example's scenes and prefabs registered.
     /// </summary>
-    public abstract class GameTest
+    public abstract class GameTest : IDisposable
     {
         protected GameTest()
         {
@@ -24,6 +24,11 @@ namespace Tests
             Application.persistentDataPath = Path.Combine(Path.GetTempPath(), "brimelin-tests", Guid.NewGuid().ToString("N"));
             Assets.Register();
             Fields.Register();
+        }
+
+        public void Dispose()
+        {
+            if (Directory.Exists(Application.persistentDataPath)) Directory.Delete(Application.persistentDataPath, true);
         }
 
         protected static PlayerController Player { get { return GameManager.MainSceneData.PlayerCtrl; } }

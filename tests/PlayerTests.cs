@@ -238,6 +238,11 @@ namespace Tests
             Assert.Equal(HandLeverStatusEnum.SET_DOWN, DataManager.CurrentHandLeverStatusType);
             Game.MoveTo("FallingStart");
             Assert.Equal(PlayereAnimationEnum.FALLING, PlayerController.CurrentPlayerAnimType);
+
+            // The charm burns out 29 s after it was lit.
+            Game.RunUntil(() => DataManager.CurrentOfudaStatusType == OfudaStatusEnum.NONE, 30f);
+            Engine.Frame();
+            Assert.Empty(Engine.FindAll<OfudaController>());
         }
 
         [Theory]

@@ -154,6 +154,19 @@ namespace Tests
             var panel = Engine.FindAll<EndingUIController>().Single();
             Assert.Equal("Content", panel.transform.parent.name);
             Assert.StartsWith("『 120", Game.Find<Button>("Fundraising1Button").transform.GetChild(0).GetComponent<Text>().text);
+            Game.Click("TweetButton");
+            Assert.Contains("迷ぃ猫", TwitterKit.Unity.Twitter.LastText);
+            DialogManager.Instance.Answer(true);
+            UnityEngine.Purchasing.StoreController.ApproveNextPurchaseForTest();
+            Game.Click("Fundraising2Button");
+            Assert.Equal("応援ありがとうございます！", DialogManager.Instance.Title);
+            DialogManager.Instance.Answer(true);
+            Assert.True(DataManager.IsFundraisingBought);
+            foreach (var name in new[] { "Fundraising1Button", "Fundraising2Button", "Fundraising3Button" })
+            {
+                Assert.False(Game.Find<Button>(name).interactable);
+                Assert.Equal(string.Empty, Game.Find<Button>(name).transform.GetChild(0).GetComponent<Text>().text);
+            }
 
             Game.Click("TitleButton");
             Engine.Run(2f);
