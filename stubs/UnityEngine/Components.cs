@@ -17,7 +17,7 @@ namespace UnityEngine
 
     public sealed class AsyncOperation : YieldInstruction { public bool isDone { get; internal set; } }
 
-    public enum TextAnchor { UpperLeft, MiddleLeft, MiddleCenter }
+    public enum TextAnchor { MiddleLeft, MiddleCenter }
     public enum ScaleMode { StretchToFill }
     public enum RigidbodySleepMode2D { NeverSleep, StartAwake, StartAsleep }
 

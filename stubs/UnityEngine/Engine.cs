@@ -228,11 +228,6 @@ namespace UnityEngine
             return co;
         }
 
-        internal static void StopCoroutines(MonoBehaviour owner)
-        {
-            foreach (var co in s_Coroutines.Where(c => c.m_Owner == (object)owner)) co.m_Done = true;
-        }
-
         private static void Step(Coroutine co)
         {
             co.m_Frame = Time.frameCount;

@@ -139,7 +139,6 @@ namespace UnityEngine
         [NonSerialized] internal bool m_Awoken, m_Started;
 
         public Coroutine StartCoroutine(IEnumerator routine) { return Engine.StartCoroutine(this, routine); }
-        public void StopAllCoroutines() { Engine.StopCoroutines(this); }
     }
 
     public class YieldInstruction { }
@@ -178,11 +177,9 @@ namespace UnityEngine
             set { m_LocalPosition = m_Parent is null ? value : value - m_Parent.position; }
         }
 
-        public Transform parent { get { return m_Parent; } set { SetParent(value, true); } }
+        public Transform parent { get { return m_Parent; } }
         public int childCount { get { return m_Children.Count; } }
         public Transform GetChild(int index) { return m_Children[index]; }
-
-        public void SetParent(Transform parent) { SetParent(parent, true); }
 
         public void SetParent(Transform parent, bool worldPositionStays)
         {

@@ -75,7 +75,6 @@ namespace UnityEngine
 
         public static Quaternion identity { get { return new Quaternion(); } }
         public static Quaternion Euler(Vector3 euler) { return new Quaternion { m_Euler = euler }; }
-        public static Quaternion Euler(float x, float y, float z) { return Euler(new Vector3(x, y, z)); }
         public Vector3 eulerAngles { get { return new Vector3(Wrap(m_Euler.x), Wrap(m_Euler.y), Wrap(m_Euler.z)); } }
 
         private static float Wrap(float angle) { angle %= 360f; return angle < 0 ? angle + 360f : angle; }
