@@ -13,6 +13,8 @@ namespace Tests
     {
         private static readonly Vector2 Center = new Vector2(540f, 960f);
 
+        private static bool Notice { get { return Engine.FindAll<Transform>().Any(t => t.name == "Notice"); } }
+
         [Fact]
         public void ASwipeWalksAndATapJumpsAndTheFirstOfEachIsSaved()
         {
@@ -143,9 +145,16 @@ namespace Tests
             Assert.All(hands, h => Assert.Equal(2f, h.HandTF.localPosition.y, 3));
             Func<int, Transform> hand = no => hands.Single(h => h.No == no).HandTF;
 
-            TapHand(hand(0));
+            Game.MoveTo(hand(0).parent.parent.name);
+            Assert.True(Notice);
+            Game.Tap();
             Engine.Run(1.2f);
             Assert.Equal(5f, hand(0).localPosition.y, 3);
+            // The field shows the notice only at hands not yet tapped.
+            Game.MoveTo("FallingStart");
+            Assert.False(Notice);
+            Game.MoveTo(hand(0).parent.parent.name);
+            Assert.False(Notice);
             TapHand(hand(2));
             Engine.Run(1.2f);
             Assert.All(hands, h => Assert.Equal(2f, h.HandTF.localPosition.y, 3));
@@ -196,12 +205,14 @@ namespace Tests
         {
             Game.LoadIn("8_4");
             Game.MoveTo("hand_lever(Clone)");
+            Assert.True(Notice);
             Game.Tap();
             Assert.Equal(HandLeverStatusEnum.PICKUPING, DataManager.CurrentHandLeverStatusType);
             Engine.Run(0.6f);
             Assert.Equal(HandLeverStatusEnum.PICKUPED, DataManager.CurrentHandLeverStatusType);
             Assert.DoesNotContain(Engine.FindAll<Transform>(), t => t.name == "hand_lever(Clone)");
             Assert.NotNull(Game.Find<Transform>("HandLever"));
+            Assert.False(Notice);
 
             Game.MoveTo("ofuda(Clone)");
             Game.Tap();

@@ -135,6 +135,16 @@ namespace Tests
             var howTo = Game.Find<Text>("HowToText");
             Assert.True(howTo.enabled);
             Assert.StartsWith("『 移動方法 』", howTo.text);
+
+            // The first walk hides it.
+            Input.Press(new Vector2(540f, 960f));
+            Engine.Frame();
+            Input.Move(new Vector2(600f, 960f));
+            Engine.Run(0.3f);
+            Input.Release();
+            Engine.Frame();
+            Assert.False(howTo.enabled);
+            Assert.True(DataManager.IsHowToWalkShowed);
         }
 
         [Fact]
