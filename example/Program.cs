@@ -104,14 +104,12 @@ namespace Example
                 shown["text " + path] = text.text.Replace("\n", " ") + (button != null && !button.interactable ? " (disabled)" : string.Empty);
             }
             if (DialogManager.Instance.IsOpen) shown["dialog"] = DialogManager.Instance.Title + " " + DialogManager.Instance.Comment + " [" + string.Join("/", DialogManager.Instance.Labels) + "] (answer yes or no)";
-            if (SoundManager.I != null) shown["bgm"] = string.Join(", ", SoundManager.I.GetComponents().Where(s => s.loop && s.isPlaying && s.clip != null).Select(s => s.clip.name));
+            if (SoundManager.I != null) shown["bgm"] = string.Join(", ", SoundManager.I.GetComponentsInChildren<AudioSource>().Where(s => s.loop && s.isPlaying && s.clip != null).Select(s => s.clip.name));
             shown["keys"] = DataManager.CurrentHintKeyCount.ToString();
             shown["banner"] = AdNetwork.Banner.IsShown ? "shown" : "hidden";
             if (Application.LastOpenedURL != null) shown["opened"] = Application.LastOpenedURL;
             return shown;
         }
-
-        private static IEnumerable<AudioSource> GetComponents(this SoundManager manager) { return manager.GetComponentsInChildren<AudioSource>(); }
 
         private static void PrintChanges()
         {

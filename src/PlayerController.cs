@@ -144,11 +144,9 @@ public class PlayerController : MonoBehaviour
                         StartCoroutine(NextAction(() => DataManager.CurrentHandLeverStatusType = HandLeverStatusEnum.SET_TOP));
                         return true;
                     case HandLeverStatusEnum.SET_TOP:
-                        DataManager.CurrentHandLeverStatusType = HandLeverStatusEnum.SWITCHING_DOWN;
-                        scene.OnFieldMethod("OnHandLeverSwtich");
-                        return true;
                     case HandLeverStatusEnum.SET_DOWN:
-                        DataManager.CurrentHandLeverStatusType = HandLeverStatusEnum.SWITCHING_TOP;
+                        DataManager.CurrentHandLeverStatusType = DataManager.CurrentHandLeverStatusType == HandLeverStatusEnum.SET_TOP
+                            ? HandLeverStatusEnum.SWITCHING_DOWN : HandLeverStatusEnum.SWITCHING_TOP;
                         scene.OnFieldMethod("OnHandLeverSwtich");
                         return true;
                 }

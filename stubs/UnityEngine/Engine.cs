@@ -34,7 +34,7 @@ namespace UnityEngine
         private static List<Object> s_Destroy = new List<Object>();
         private static List<Tuple<string, SceneData, AsyncOperation, int>> s_SceneOps = new List<Tuple<string, SceneData, AsyncOperation, int>>();
         private static HashSet<Tuple<Collider2D, Collider2D>> s_Overlaps = new HashSet<Tuple<Collider2D, Collider2D>>();
-        private static Dictionary<string, MethodInfo> s_Methods = new Dictionary<string, MethodInfo>();
+        private static Dictionary<(Type, string, int), MethodInfo> s_Methods = new Dictionary<(Type, string, int), MethodInfo>();
 
         public static void RegisterScene(string name, Action build) { s_Builders[name] = build; }
         public static void RegisterAsset(string path, Object asset) { s_Assets[path] = asset; }
@@ -204,7 +204,7 @@ namespace UnityEngine
 
         private static MethodInfo FindMethod(Type type, string name, int argc)
         {
-            string key = type.FullName + "." + name + "/" + argc;
+            var key = (type, name, argc);
             if (!s_Methods.TryGetValue(key, out var method))
             {
                 for (var t = type; method == null && t != null && t != typeof(Object); t = t.BaseType)
