@@ -132,12 +132,20 @@ namespace UnityEngine
         }
     }
 
-    /// <summary>Only states: SetTrigger makes the state of that name current.</summary>
+    /// <summary>Only states: SetTrigger makes the state of that name current and applies the keys of its clip, if it has one.</summary>
     public sealed class Animator : Behaviour
     {
         private string m_State = string.Empty;
+        private List<AnimationClip> m_Clips = new List<AnimationClip>();
 
-        public void SetTrigger(string name) { m_State = name; }
+        /// <summary>The host's controller: a state named after the clip, which plays when it becomes current.</summary>
+        public void AddState(AnimationClip clip) { m_Clips.Add(clip); }
+
+        public void SetTrigger(string name)
+        {
+            m_State = name;
+            foreach (var evt in m_Clips.Where(c => c.name == name).SelectMany(c => c.m_Events)) evt.Fire(gameObject);
+        }
         public AnimatorStateInfo GetCurrentAnimatorStateInfo(int layerIndex) { return new AnimatorStateInfo { m_Name = m_State }; }
         public bool IsInTransition(int layerIndex) { return false; }
     }

@@ -35,6 +35,7 @@ namespace UnityEngine
         private static List<Tuple<string, SceneData, AsyncOperation, int>> s_SceneOps = new List<Tuple<string, SceneData, AsyncOperation, int>>();
         private static HashSet<Tuple<Collider2D, Collider2D>> s_Overlaps = new HashSet<Tuple<Collider2D, Collider2D>>();
         private static Dictionary<(Type, string, int), MethodInfo> s_Methods = new Dictionary<(Type, string, int), MethodInfo>();
+        private static Dictionary<Rigidbody2D, Vector3> s_Bodies = new Dictionary<Rigidbody2D, Vector3>();
 
         public static void RegisterScene(string name, Action build) { s_Builders[name] = build; }
         public static void RegisterAsset(string path, Object asset) { s_Assets[path] = asset; }
@@ -101,6 +102,7 @@ namespace UnityEngine
             StepCoroutines();
             foreach (var a in FindAll<Animation>().Where(a => a.enabled)) a.Advance(deltaTime);
             foreach (var d in FindAll<Playables.PlayableDirector>().Where(d => d.enabled)) d.Advance(deltaTime);
+            StopBodies();
             foreach (var s in FindAll<AudioSource>()) s.Advance(deltaTime);
             RunSceneOps();
             foreach (var b in FindAll<MonoBehaviour>().Where(b => b.enabled && b.m_Started)) Invoke(b, "OnGUI");
@@ -419,6 +421,29 @@ namespace UnityEngine
             foreach (var pair in current) SendTrigger(pair, s_Overlaps.Contains(pair) ? "OnTriggerStay2D" : "OnTriggerEnter2D");
             foreach (var pair in s_Overlaps.Where(p => !current.Contains(p) && p.Item1.IsAlive && p.Item2.IsAlive)) SendTrigger(pair, "OnTriggerExit2D");
             s_Overlaps = current;
+        }
+
+        /// <summary>
+        /// As Unity's physics does, a body does not move into a solid (not trigger) collider: a move
+        /// this frame that made it overlap one it did not overlap before is undone. No forces.
+        /// </summary>
+        private static void StopBodies()
+        {
+            var solids = FindAll<Collider2D>().Where(c => c.enabled && !c.isTrigger).ToList();
+            var bodies = new Dictionary<Rigidbody2D, Vector3>();
+            foreach (var body in FindAll<Rigidbody2D>())
+            {
+                var collider = body.GetComponent<Collider2D>();
+                Func<bool> blocked = () => collider != null && collider.enabled && solids.Any(s => s.gameObject != body.gameObject && Overlaps(collider, s));
+                if (s_Bodies.TryGetValue(body, out var last) && blocked())
+                {
+                    var now = body.transform.position;
+                    body.transform.position = last;
+                    if (blocked()) body.transform.position = now;
+                }
+                bodies[body] = body.transform.position;
+            }
+            s_Bodies = bodies;
         }
 
         private static void SendTrigger(Tuple<Collider2D, Collider2D> pair, string message)
