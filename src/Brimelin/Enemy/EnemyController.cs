@@ -30,7 +30,8 @@ namespace Brimelin.Enemy
         private void Update()
         {
             PlayerController player = GameManager.MainSceneData == null ? null : GameManager.MainSceneData.PlayerCtrl;
-            if (!m_IsRunning || player == null) return;
+            // 同じシーンのプレイヤーだけを追う（切り替え中、残っている前のフィールドの敵は次のプレイヤーを追わない）
+            if (!m_IsRunning || player == null || player.gameObject.scene != gameObject.scene) return;
 
             float distanceX = player.transform.position.x - transform.position.x;
             float step = Mathf.Min(Mathf.Abs(distanceX), m_Speed * Time.deltaTime);
