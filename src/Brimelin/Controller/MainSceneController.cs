@@ -54,9 +54,13 @@ namespace Brimelin.Controller
             m_Field.OnSceneLoadAnimationBefore();
             SceneLoadManager.I.OnSceneLoadAnimationEndCallBack(() =>
             {
-                SoundManager.I.OnPlay(SoundEnum.BGM_MAIN);
                 m_Field.OnSceneLoadAnimationAfter();
-                if (player != null) { player.OnSceneLoadAnimationAfter(); }
+                // プレイヤーを自分で用意するフィールド（プロローグ・エンディング・落下）ではBGMを始めない
+                if (player != null)
+                {
+                    SoundManager.I.OnPlay(SoundEnum.BGM_MAIN);
+                    player.OnSceneLoadAnimationAfter();
+                }
             });
         }
 
