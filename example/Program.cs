@@ -18,6 +18,7 @@ namespace Example
         private const string HELP = "commands: click <button> | swipe <left|right|up|down> <seconds> | tap | wait <seconds> | yes | no | quit";
         private static readonly Vector2 Center = new Vector2(540f, 960f);
         private static Dictionary<string, string> s_Shown = new Dictionary<string, string>();
+        private static Scene s_Main;
 
         public static void Main(string[] args)
         {
@@ -103,17 +104,32 @@ namespace Example
                 var button = text.transform.parent == null ? null : text.transform.parent.GetComponent<Button>();
                 shown["text " + path] = text.text.Replace("\n", " ") + (button != null && !button.interactable ? " (disabled)" : string.Empty);
             }
+            // What the player sees of the field: each sprite shown in the main scene, and the particles that play.
+            foreach (var art in Engine.FindAll<Component>().Where(c => c.gameObject.scene == SceneManager.GetSceneByName("Main")
+                && (c is SpriteRenderer sprite && sprite.enabled || c is ParticleSystem particles && particles.isPlaying)))
+            {
+                shown["sprite " + PathOf(art.transform)] = art.transform.position.ToString();
+            }
             if (DialogManager.Instance.IsOpen) shown["dialog"] = DialogManager.Instance.Title + " " + DialogManager.Instance.Comment + " [" + string.Join("/", DialogManager.Instance.Labels) + "] (answer yes or no)";
             if (SoundManager.I != null) shown["bgm"] = string.Join(", ", SoundManager.I.GetComponentsInChildren<AudioSource>().Where(s => s.loop && s.isPlaying && s.clip != null).Select(s => s.clip.name));
             shown["keys"] = DataManager.CurrentHintKeyCount.ToString();
+            shown["deaths"] = DataManager.CurrentDeadCount.ToString();
             shown["banner"] = AdNetwork.Banner.IsShown ? "shown" : "hidden";
             if (Application.LastOpenedURL != null) shown["opened"] = Application.LastOpenedURL;
             return shown;
         }
 
+        private static string PathOf(Transform t) { return t.parent == null ? t.name : PathOf(t.parent) + "/" + t.name; }
+
         private static void PrintChanges()
         {
             var shown = Snapshot();
+            // A newly loaded main scene shows its field anew; the sprites of the last one go unsaid.
+            if (SceneManager.GetSceneByName("Main") != s_Main)
+            {
+                s_Main = SceneManager.GetSceneByName("Main");
+                foreach (var key in s_Shown.Keys.Where(k => k.StartsWith("sprite ")).ToList()) s_Shown.Remove(key);
+            }
             foreach (var pair in shown.Where(p => !s_Shown.TryGetValue(p.Key, out var old) || old != p.Value)) Console.WriteLine(pair.Key + ": " + pair.Value);
             foreach (var key in s_Shown.Keys.Where(k => !shown.ContainsKey(k))) Console.WriteLine(key + ": (gone)");
             s_Shown = shown;

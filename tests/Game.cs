@@ -2,9 +2,11 @@ using System;
 using System.IO;
 using System.Linq;
 using System.Reflection;
+using Brimelin.Enum;
 using Brimelin.Manager;
 using Example;
 using UnityEngine;
+using UnityEngine.SceneManagement;
 using UnityEngine.UI;
 using Xunit;
 
@@ -14,7 +16,7 @@ namespace Tests
 {
     /// <summary>
     /// Each test starts from a fresh engine, fresh game statics and a fresh save file, with the
-    /// example's scenes and prefabs registered.
+    /// example's scenes and prefabs registered: the tests play in the example's own layout.
     /// </summary>
     public abstract class GameTest : IDisposable
     {
@@ -23,7 +25,6 @@ namespace Tests
             Game.Reset();
             Application.persistentDataPath = Path.Combine(Path.GetTempPath(), "brimelin-tests", Guid.NewGuid().ToString("N"));
             Assets.Register();
-            Fields.Register();
         }
 
         public void Dispose()
@@ -74,9 +75,22 @@ namespace Tests
         public static void LoadIn(string fieldKey, Action save = null)
         {
             Boot();
-            DataManager.CurrentFieldKey = fieldKey;
             DataManager.IsField1PrologueEnded = true;
             save?.Invoke();
+            Load(fieldKey);
+        }
+
+        /// <summary>Back to the title, as the hint screen's title button leads, and the game loaded again in the field.</summary>
+        public static void Reload(string fieldKey)
+        {
+            GameManager.OnSwitchEvent(GameEventEnum.TITLE, SceneSwitchAnimationEnum.FADE_FAST);
+            RunUntil(() => SceneManager.GetActiveScene().name == "Title" && SceneLoadManager.IsSwitchAnimationEnded);
+            Load(fieldKey);
+        }
+
+        private static void Load(string fieldKey)
+        {
+            DataManager.CurrentFieldKey = fieldKey;
             Click("LoadGameButton");
             Engine.Run(4.5f);
         }
@@ -88,11 +102,11 @@ namespace Tests
             Assert.True(condition(), "not reached in " + seconds + " s");
         }
 
-        /// <summary>Runs until the field is shown, its fade has ended and the player has control.</summary>
+        /// <summary>Runs until the field is shown, its fade has ended and the player has control and stands.</summary>
         public static void WaitForField<T>() where T : Component
         {
-            RunUntil(() => Engine.FindAll<T>().Any() && SceneLoadManager.IsSwitchAnimationEnded
-                && GameManager.MainSceneData.PlayerCtrl != null && GameManager.MainSceneData.PlayerCtrl.IsTouchControllEnabled);
+            RunUntil(() => Engine.FindAll<T>().Any() && SceneLoadManager.IsSwitchAnimationEnded && GameManager.MainSceneData.PlayerCtrl != null
+                && GameManager.MainSceneData.PlayerCtrl.IsTouchControllEnabled && PlayerController.CurrentPlayerAnimType != PlayereAnimationEnum.FALLING);
         }
 
         public static void Click(string name)
@@ -103,6 +117,17 @@ namespace Tests
         }
 
         public static T Find<T>(string name) where T : Component { return Engine.FindAll<T>().First(c => c.name == name); }
+
+        /// <summary>Holds a swipe that way for the seconds, as the example's swipe command does.</summary>
+        public static void Swipe(Vector2 direction, float seconds)
+        {
+            Input.Press(new Vector2(540f, 960f));
+            Engine.Frame();
+            Input.Move(new Vector2(540f, 960f) + direction * 60f);
+            Engine.Run(seconds);
+            Input.Release();
+            Engine.Frame();
+        }
 
         public static void Tap()
         {

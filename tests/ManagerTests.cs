@@ -77,33 +77,30 @@ namespace Tests
         }
 
         [Fact]
-        public void GodBkLoopsItsLayerBetweenItsTwoEdges()
+        public void TheTitlesGodBkLayersScrollOppositeWaysBetweenTheirTwoEdges()
         {
-            Transform left = null, right = null;
-            Game.Scene(() =>
-            {
-                left = Go("Left", null, 0f, 2f).transform;
-                left.gameObject.AddComponent<GodBkController>();
-                right = Go("Right").transform;
-                Set(right.gameObject.AddComponent<GodBkController>(), "Speed", -0.04f);
-            });
+            Game.Boot();
+            var left = Game.Find<Transform>("GodBkLeft");
+            var right = Game.Find<Transform>("GodBkRight");
+            float leftX = left.localPosition.x, rightX = right.localPosition.x;
             Engine.Frame();
-            Assert.Equal(0.1056f - 0.04f / 60f, left.localPosition.x, 4);
-            Assert.Equal(2f, left.localPosition.y);
-            Assert.Equal(-0.1056f + 0.04f / 60f, right.localPosition.x, 4);
+            Assert.Equal(leftX - 0.04f / 60f, left.localPosition.x, 4);
+            Assert.Equal(rightX + 0.04f / 60f, right.localPosition.x, 4);
 
-            float leftMin = 1f, rightMax = -1f;
+            float leftMin = 1f, leftMax = -1f, rightMin = 1f, rightMax = -1f;
             for (int i = 0; i < 330; i++)
             {
                 Engine.Frame();
                 leftMin = Mathf.Min(leftMin, left.localPosition.x);
-                rightMax = -Mathf.Min(-rightMax, -right.localPosition.x);
+                leftMax = System.Math.Max(leftMax, left.localPosition.x);
+                rightMin = Mathf.Min(rightMin, right.localPosition.x);
+                rightMax = System.Math.Max(rightMax, right.localPosition.x);
             }
-            // One pass of 0.2112 at 0.04 a second takes 5.3 s; then the layer is back at its start edge.
+            // One pass of 0.2112 at 0.04 a second takes 5.3 s; then each layer is back at its start edge.
             Assert.InRange(leftMin, -0.1056f, -0.1f);
-            Assert.InRange(left.localPosition.x, 0.09f, 0.1056f);
+            Assert.InRange(leftMax, 0.1f, 0.1056f);
+            Assert.InRange(rightMin, -0.1056f, -0.1f);
             Assert.InRange(rightMax, 0.1f, 0.1056f);
-            Assert.InRange(right.localPosition.x, -0.1056f, -0.09f);
         }
     }
 }

@@ -62,7 +62,7 @@ namespace Tests
             var enemy = Engine.FindAll<EnemyController>().Single();
             Assert.InRange(enemy.transform.position.x, 47f, 50f);
             Assert.Equal(1, Handheld.VibrateCount);
-            Assert.NotNull(Game.Find<Transform>("Lamp"));
+            Assert.Contains(Engine.FindAll<Transform>(), t => t.name == "Lamp" && t.parent.name == "Field4(Clone)");
 
             Game.MoveTo("BreakFloor");
             Assert.True(DataManager.IsField4BreakedFloor);
@@ -112,6 +112,9 @@ namespace Tests
         public void TheHandRaisedIn5_5_5IsKeptOnlyWhenThePlayerDidNotDieOnTheWay(bool dies)
         {
             Game.LoadIn("5_5_5");
+            // The hand stands in the way until its rope is pulled.
+            Game.Swipe(Vector2.right, 3f);
+            Assert.InRange(Player.transform.position.x, 1.8f, 2f);
             Game.MoveTo("HandRope");
             Game.Tap();
             Assert.True(DataManager.IsField5_5HandUpedFlag);
@@ -130,10 +133,15 @@ namespace Tests
             Game.WaitForField<Field5_5_6Controller>();
             Assert.Equal(!dies, DataManager.IsField5_5HandUped);
             Assert.Equal(!dies, DataManager.IsField5_5HandUpedFlag);
-            Game.MoveTo("SwitcherR");
+            Game.MoveTo("FallingStart");
+            Game.WaitForField<Field5_5_1Controller>();
+            Game.MoveTo("SwitcherL");
             Game.WaitForField<Field5_5_4Controller>();
             Assert.Equal(dies, Game.Find<BoxCollider2D>("HandBlock").enabled);
             Assert.Equal(dies, Game.Find<SpriteRenderer>("HandBlock").enabled);
+            // The block stands before the hole down to field 6.
+            Game.Swipe(Vector2.left, 4f);
+            Assert.Equal(dies ? PlayereAnimationEnum.IDLE : PlayereAnimationEnum.FALLING, PlayerController.CurrentPlayerAnimType);
         }
 
         [Fact]
@@ -165,7 +173,7 @@ namespace Tests
             Game.MoveTo("FallingStart");
             Assert.Equal(PlayereAnimationEnum.FALLING, PlayerController.CurrentPlayerAnimType);
             Assert.False(Game.Find<BoxCollider2D>("FallingBottom").enabled);
-            Assert.True(Game.Find<Transform>("FallingBottom").position.y < 1f);
+            Assert.True(Game.Find<Transform>("FallingBottom").position.y < -0.5f);
         }
 
         private static void TapHand(Transform hand)
@@ -190,6 +198,7 @@ namespace Tests
             }
             Assert.True(DataManager.IsFixedPuzzle);
             Assert.True(doorR.GetCurrentAnimatorStateInfo(0).IsName("DoorOpen"));
+            Assert.False(doorR.GetComponent<BoxCollider2D>().enabled);
             Assert.DoesNotContain(Engine.FindAll<Transform>(), t => t.name == "Lamp");
         }
 
@@ -201,9 +210,11 @@ namespace Tests
         }
 
         [Fact]
-        public void Field8TheLeverIsCarriedSetAndSwitchedAndTheCharmIsPeeledCarriedAndLit()
+        public void Field8TheLeverLowersTheLiftWhoseFallLeadsToTheCharmWhichIsLitAndBurnsOut()
         {
             Game.LoadIn("8_4");
+            // The lift's people stand before the charm until the lift is lowered.
+            Assert.Equal(6.17f, Game.Find<Transform>("PeopleBlock").localPosition.y, 3);
             Game.MoveTo("hand_lever(Clone)");
             Assert.True(Notice);
             Game.Tap();
@@ -214,27 +225,7 @@ namespace Tests
             Assert.NotNull(Game.Find<Transform>("HandLever"));
             Assert.False(Notice);
 
-            Game.MoveTo("ofuda(Clone)");
-            Game.Tap();
-            Assert.Equal(OfudaStatusEnum.PEELOFFING, DataManager.CurrentOfudaStatusType);
-            Engine.Run(1.1f);
-            Assert.Equal(OfudaStatusEnum.PEELOFFED, DataManager.CurrentOfudaStatusType);
-            Game.Tap();
-            Engine.Run(0.6f);
-            Assert.Equal(OfudaStatusEnum.PICKUPED, DataManager.CurrentOfudaStatusType);
-            var ofuda = Engine.FindAll<OfudaController>().Single();
-            Assert.Equal(Player.transform, ofuda.transform.parent);
-            Game.MoveTo("Candle");
-            Game.Tap();
-            Assert.Equal(OfudaStatusEnum.TAKE_FIRE, DataManager.CurrentOfudaStatusType);
-            Engine.Run(0.6f);
-            Assert.Equal(OfudaStatusEnum.BURNING, DataManager.CurrentOfudaStatusType);
-            Assert.True(DataManager.IsOfudaBurninged);
-            Assert.True(ofuda.GetComponentsInChildren<ParticleSystem>()[0].isPlaying);
-
-            Game.MoveTo("SwitcherR");
-            Game.WaitForField<Field8_6Controller>();
-            Assert.True(Engine.FindAll<OfudaController>().Single().GetComponentsInChildren<ParticleSystem>()[0].isPlaying);
+            Game.Reload("8_6");
             Game.MoveTo("FallingStart");
             Assert.Equal(PlayereAnimationEnum.IDLE, PlayerController.CurrentPlayerAnimType);
             Game.MoveTo("Socket");
@@ -249,8 +240,34 @@ namespace Tests
             Assert.Equal(HandLeverStatusEnum.SET_DOWN, DataManager.CurrentHandLeverStatusType);
             Game.MoveTo("FallingStart");
             Assert.Equal(PlayereAnimationEnum.FALLING, PlayerController.CurrentPlayerAnimType);
+            Game.WaitForField<Field8_5Controller>();
+            Game.MoveTo("FallingStart");
+            Game.WaitForField<Field8_4Controller>();
+            Assert.Equal(-6.25f, Game.Find<Transform>("PeopleBlock").localPosition.y, 3);
 
-            // The charm burns out 29 s after it was lit.
+            Game.MoveTo("ofuda(Clone)");
+            Game.Tap();
+            Assert.Equal(OfudaStatusEnum.PEELOFFING, DataManager.CurrentOfudaStatusType);
+            Engine.Run(1.1f);
+            Assert.Equal(OfudaStatusEnum.PEELOFFED, DataManager.CurrentOfudaStatusType);
+            Game.Tap();
+            Engine.Run(0.6f);
+            Assert.Equal(OfudaStatusEnum.PICKUPED, DataManager.CurrentOfudaStatusType);
+            Assert.Equal(Player.transform, Engine.FindAll<OfudaController>().Single().transform.parent);
+
+            Game.Reload("8_6");
+            Game.MoveTo("Candle");
+            Game.Tap();
+            Assert.Equal(OfudaStatusEnum.TAKE_FIRE, DataManager.CurrentOfudaStatusType);
+            Engine.Run(0.6f);
+            Assert.Equal(OfudaStatusEnum.BURNING, DataManager.CurrentOfudaStatusType);
+            Assert.True(DataManager.IsOfudaBurninged);
+            Assert.True(Engine.FindAll<OfudaController>().Single().GetComponentsInChildren<ParticleSystem>()[0].isPlaying);
+
+            // The charm burns on in the next field, and out 29 s after it was lit.
+            Game.MoveTo("SwitcherR");
+            Game.WaitForField<Field9Controller>();
+            Assert.True(Engine.FindAll<OfudaController>().Single().GetComponentsInChildren<ParticleSystem>()[0].isPlaying);
             Game.RunUntil(() => DataManager.CurrentOfudaStatusType == OfudaStatusEnum.NONE, 30f);
             Engine.Frame();
             Assert.Empty(Engine.FindAll<OfudaController>());
@@ -284,6 +301,20 @@ namespace Tests
             Assert.False(DataManager.IsEnemyKilled);
             Game.RunUntil(() => GameManager.CurrentGameEvent == GameEventEnum.TITLE && SceneLoadManager.IsSwitchAnimationEnded);
             Assert.Contains(SoundManager.I.GetComponentsInChildren<AudioSource>(), s => s.clip != null && s.clip.name == "se_dead" && !s.isPlaying);
+        }
+
+        [Fact]
+        public void AnEnemyLeftBehindInTheFieldThePlayerFledDoesNotCatchHimInTheNext()
+        {
+            Game.LoadIn("9");
+            var enemy = Engine.FindAll<EnemyController>().Single();
+            Game.MoveTo("EnemyEmargence");
+            Game.RunUntil(() => enemy.transform.position.x < 10.5f);
+            Game.MoveTo("SwitcherL");
+            Game.WaitForField<Field8_6Controller>();
+            Assert.Equal(new Vector3(10f, 3.09f, 0f), Player.transform.position);
+            Engine.Run(1f);
+            Assert.Equal(0, DataManager.CurrentDeadCount);
         }
     }
 }

@@ -103,26 +103,27 @@ namespace Tests
         {
             Game.LoadIn("8_2");
             Game.MoveTo("FallingStart", 1.5f);
-            Assert.Equal("8_1", DataManager.CurrentFieldKey);
+            Assert.Equal("8_7", DataManager.CurrentFieldKey);
             Engine.Run(0.5f);
             Assert.NotNull(Engine.FindAll<FieldFallingController>().SingleOrDefault());
             Assert.Equal(PlayereAnimationEnum.FALLING, PlayerController.CurrentPlayerAnimType);
 
             Engine.Run(2f);
-            Assert.NotNull(Engine.FindAll<Field8_1Controller>().SingleOrDefault());
-            Assert.Equal("8_1", DataManager.CurrentFieldKey);
+            Assert.NotNull(Engine.FindAll<Field8_7Controller>().SingleOrDefault());
+            Assert.Equal("8_7", DataManager.CurrentFieldKey);
             Assert.Equal(PlayereAnimationEnum.IDLE, PlayerController.CurrentPlayerAnimType);
             Assert.InRange(Player.transform.position.y, 0.5f, 3.09f);
         }
 
         [Fact]
-        public void Field1PlaysThePrologueThenGivesThePlayerAndTheWalkHowTo()
+        public void Field1PlaysThePrologueSilentThenGivesThePlayerAndTheWalkHowTo()
         {
             Game.Boot();
             Game.Click("NewGameButton");
             Engine.Run(4f);
             Assert.Equal(new[] { "Mother", "Player" }, Engine.FindAll<SpriteRenderer>().Select(s => s.name).Where(n => n == "Player" || n == "Mother").OrderBy(n => n));
             Assert.False(Game.Find<Button>("HintButton").interactable);
+            Assert.NotEqual("bgm_main", Bgm.clip.name);
             Assert.False(Player.IsTouchControllEnabled);
             Assert.False(DataManager.IsField1PrologueEnded);
 
@@ -136,15 +137,15 @@ namespace Tests
             Assert.True(howTo.enabled);
             Assert.StartsWith("『 移動方法 』", howTo.text);
 
-            // The first walk hides it.
-            Input.Press(new Vector2(540f, 960f));
-            Engine.Frame();
-            Input.Move(new Vector2(600f, 960f));
-            Engine.Run(0.3f);
-            Input.Release();
-            Engine.Frame();
+            // The first walk hides it; the main BGM starts in the next field.
+            Game.Swipe(Vector2.right, 0.3f);
             Assert.False(howTo.enabled);
             Assert.True(DataManager.IsHowToWalkShowed);
+            Assert.NotEqual("bgm_main", Bgm.clip.name);
+            Game.MoveTo("SwitcherR");
+            Game.WaitForField<Field2Controller>();
+            Assert.True(Bgm.isPlaying);
+            Assert.Equal("bgm_main", Bgm.clip.name);
         }
 
         [Fact]
