@@ -313,7 +313,7 @@ namespace Example
         /// A way out: at a side (tall), to the facing side of the next field; below (y &lt; 0, wide), to
         /// its center, falling.
         /// </summary>
-        public static FieldSwitcherTrigger Switcher(GameObject field, string name, float x, float y, string nextFieldKey)
+        private static FieldSwitcherTrigger Switcher(GameObject field, string name, float x, float y, string nextFieldKey)
         {
             var go = Go(name, field, x, y);
             Trigger(go, y < 0f ? 8f : 1f, y < 0f ? 1f : 20f);
@@ -396,7 +396,7 @@ namespace Example
             Trigger(go, 1.5f, 6f).offset = new Vector2(0f, -2f);
         }
 
-        public static Button IAPButton(GameObject parent, string name, string purchaseId)
+        private static Button IAPButton(GameObject parent, string name, string purchaseId)
         {
             var button = Button(parent, name, null, null);
             Set(button.gameObject.AddComponent<IAPButtonUIController>(), "PurchaseID", purchaseId);

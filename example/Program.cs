@@ -105,7 +105,8 @@ namespace Example
                 shown["text " + path] = text.text.Replace("\n", " ") + (button != null && !button.interactable ? " (disabled)" : string.Empty);
             }
             // What the player sees of the field: each sprite shown in the main scene, and the particles that play.
-            foreach (var art in Engine.FindAll<Component>().Where(c => c.gameObject.scene == SceneManager.GetSceneByName("Main")
+            var main = SceneManager.GetSceneByName("Main");
+            foreach (var art in Engine.FindAll<Component>().Where(c => c.gameObject.scene == main
                 && (c is SpriteRenderer sprite && sprite.enabled || c is ParticleSystem particles && particles.isPlaying)))
             {
                 shown["sprite " + PathOf(art.transform)] = art.transform.position.ToString();
@@ -125,9 +126,10 @@ namespace Example
         {
             var shown = Snapshot();
             // A newly loaded main scene shows its field anew; the sprites of the last one go unsaid.
-            if (SceneManager.GetSceneByName("Main") != s_Main)
+            var main = SceneManager.GetSceneByName("Main");
+            if (main != s_Main)
             {
-                s_Main = SceneManager.GetSceneByName("Main");
+                s_Main = main;
                 foreach (var key in s_Shown.Keys.Where(k => k.StartsWith("sprite ")).ToList()) s_Shown.Remove(key);
             }
             foreach (var pair in shown.Where(p => !s_Shown.TryGetValue(p.Key, out var old) || old != p.Value)) Console.WriteLine(pair.Key + ": " + pair.Value);

@@ -118,17 +118,6 @@ namespace Tests
 
         public static T Find<T>(string name) where T : Component { return Engine.FindAll<T>().First(c => c.name == name); }
 
-        /// <summary>Holds a swipe that way for the seconds, as the example's swipe command does.</summary>
-        public static void Swipe(Vector2 direction, float seconds)
-        {
-            Input.Press(new Vector2(540f, 960f));
-            Engine.Frame();
-            Input.Move(new Vector2(540f, 960f) + direction * 60f);
-            Engine.Run(seconds);
-            Input.Release();
-            Engine.Frame();
-        }
-
         public static void Tap()
         {
             Input.Press(new Vector2(540f, 960f));

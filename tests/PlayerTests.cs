@@ -4,6 +4,7 @@ using Brimelin.Class;
 using Brimelin.Enemy;
 using Brimelin.Enum;
 using Brimelin.Manager;
+using Example;
 using UnityEngine;
 using Xunit;
 
@@ -113,7 +114,7 @@ namespace Tests
         {
             Game.LoadIn("5_5_5");
             // The hand stands in the way until its rope is pulled.
-            Game.Swipe(Vector2.right, 3f);
+            Program.Run(new[] { "swipe", "right", "3" });
             Assert.InRange(Player.transform.position.x, 1.8f, 2f);
             Game.MoveTo("HandRope");
             Game.Tap();
@@ -140,7 +141,7 @@ namespace Tests
             Assert.Equal(dies, Game.Find<BoxCollider2D>("HandBlock").enabled);
             Assert.Equal(dies, Game.Find<SpriteRenderer>("HandBlock").enabled);
             // The block stands before the hole down to field 6.
-            Game.Swipe(Vector2.left, 4f);
+            Program.Run(new[] { "swipe", "left", "4" });
             Assert.Equal(dies ? PlayereAnimationEnum.IDLE : PlayereAnimationEnum.FALLING, PlayerController.CurrentPlayerAnimType);
         }
 

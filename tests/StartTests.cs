@@ -2,6 +2,7 @@ using System.Linq;
 using Brimelin.Controller.UI;
 using Brimelin.Enum;
 using Brimelin.Manager;
+using Example;
 using UnityEngine;
 using UnityEngine.SceneManagement;
 using UnityEngine.UI;
@@ -138,7 +139,7 @@ namespace Tests
             Assert.StartsWith("『 移動方法 』", howTo.text);
 
             // The first walk hides it; the main BGM starts in the next field.
-            Game.Swipe(Vector2.right, 0.3f);
+            Program.Run(new[] { "swipe", "right", "0.3" });
             Assert.False(howTo.enabled);
             Assert.True(DataManager.IsHowToWalkShowed);
             Assert.NotEqual("bgm_main", Bgm.clip.name);
