@@ -105,7 +105,7 @@ namespace Example
                 shown["text " + path] = text.text.Replace("\n", " ") + (button != null && !button.interactable ? " (disabled)" : string.Empty);
             }
             // What the player sees of the field: each sprite shown in the main scene, and the particles that play.
-            var main = SceneManager.GetSceneByName("Main");
+            var main = NewestMain();
             foreach (var art in Engine.FindAll<Component>().Where(c => c.gameObject.scene == main
                 && (c is SpriteRenderer sprite && sprite.enabled || c is ParticleSystem particles && particles.isPlaying)))
             {
@@ -120,13 +120,20 @@ namespace Example
             return shown;
         }
 
+        /// <summary>The main scene loaded last: while a field switches, the one that comes.</summary>
+        private static Scene NewestMain()
+        {
+            for (int i = SceneManager.sceneCount - 1; i >= 0; i--) if (SceneManager.GetSceneAt(i).name == "Main") return SceneManager.GetSceneAt(i);
+            return default(Scene);
+        }
+
         private static string PathOf(Transform t) { return t.parent == null ? t.name : PathOf(t.parent) + "/" + t.name; }
 
         private static void PrintChanges()
         {
             var shown = Snapshot();
             // A newly loaded main scene shows its field anew; the sprites of the last one go unsaid.
-            var main = SceneManager.GetSceneByName("Main");
+            var main = NewestMain();
             if (main != s_Main)
             {
                 s_Main = main;

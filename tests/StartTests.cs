@@ -143,7 +143,11 @@ namespace Tests
             Assert.False(howTo.enabled);
             Assert.True(DataManager.IsHowToWalkShowed);
             Assert.NotEqual("bgm_main", Bgm.clip.name);
+            var field1 = SceneManager.GetActiveScene();
             Game.MoveTo("SwitcherR");
+            // Field 2's scene, of the same name, is made active while field 1's is still loaded.
+            Game.RunUntil(() => SceneManager.GetActiveScene() != field1);
+            Assert.NotEmpty(Engine.FindAll<Field1Controller>());
             Game.WaitForField<Field2Controller>();
             Assert.True(Bgm.isPlaying);
             Assert.Equal("bgm_main", Bgm.clip.name);

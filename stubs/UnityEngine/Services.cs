@@ -176,7 +176,10 @@ namespace UnityEngine.SceneManagement
         public static AsyncOperation UnloadSceneAsync(string sceneName) { return UnloadSceneAsync(GetSceneByName(sceneName)); }
         public static AsyncOperation UnloadSceneAsync(Scene scene) { return Engine.QueueSceneOp(null, scene.m_Data); }
         public static Scene GetActiveScene() { return new Scene(Engine.s_Active); }
-        public static Scene GetSceneByName(string name) { return new Scene(Engine.s_Scenes.LastOrDefault(s => s.m_Name == name)); }
+        /// <summary>The first loaded scene of that name: the oldest, when two share it.</summary>
+        public static Scene GetSceneByName(string name) { return new Scene(Engine.s_Scenes.FirstOrDefault(s => s.m_Name == name)); }
+        public static int sceneCount { get { return Engine.s_Scenes.Count; } }
+        public static Scene GetSceneAt(int index) { return new Scene(Engine.s_Scenes[index]); }
 
         public static bool SetActiveScene(Scene scene)
         {

@@ -144,7 +144,8 @@ namespace Brimelin.Manager
             yield return null;
 
             //シーン切り替え。
-            SceneManager.SetActiveScene(SceneManager.GetSceneByName(LoadManager.OnGetSceneData(loadScene).SceneName));
+            // The new scene is the last one loaded; by name, MAIN=>MAIN would find the old one first.
+            SceneManager.SetActiveScene(SceneManager.GetSceneAt(SceneManager.sceneCount - 1));
         }
         #endregion
 
