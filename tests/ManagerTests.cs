@@ -51,6 +51,15 @@ namespace Tests
             Engine.Run(0.6f);
             Assert.False(bgm.isPlaying);
             Assert.Equal(0f, bgm.volume);
+
+            // A BGM played while another fades out is not stopped by that fade.
+            sound.OnPlay(SoundEnum.BGM_TITLE);
+            sound.OnStopBGM(1f);
+            Engine.Run(0.5f);
+            sound.OnPlay(SoundEnum.BGM_MAIN);
+            Engine.Run(2.5f);
+            Assert.True(bgm.isPlaying);
+            Assert.Equal(0.6f, bgm.volume);
         }
 
         [Theory]

@@ -139,6 +139,7 @@ namespace UnityEngine
         [NonSerialized] internal bool m_Awoken, m_Started;
 
         public Coroutine StartCoroutine(IEnumerator routine) { return Engine.StartCoroutine(this, routine); }
+        public void StopCoroutine(Coroutine routine) { routine.m_Done = true; }
     }
 
     public class YieldInstruction { }

@@ -24,6 +24,9 @@ namespace Brimelin.Manager
         [Header("SE")]
         private List<AudioSource> SEAudioSourceList = null;
 
+        /// <summary>BGMのフェードアウト</summary>
+        private Coroutine BGMFadeStopCoroutine = null;
+
         /// <summary>初期セットアップ したかどうか</summary>
         public static bool IsSetuped = false;
 
@@ -142,6 +145,8 @@ namespace Brimelin.Manager
                 // BGM
                 if (BGMAudioSource.volume < clipClass.Volume)
                 {
+                    // A fade-out still running would stop the new BGM.
+                    if (BGMFadeStopCoroutine != null) StopCoroutine(BGMFadeStopCoroutine);
                     BGMAudioSource.clip = clipClass.Clip;
                     BGMAudioSource.pitch = clipClass.Pitch;
                     BGMAudioSource.volume = 0f;
@@ -193,7 +198,7 @@ namespace Brimelin.Manager
         public void OnStopBGM(float fadeTime = 1f)
         {
             // The volume ends at 0, so the next looping OnPlay passes its volume check.
-            StartCoroutine(OnFadeStop(BGMAudioSource, fadeTime));
+            BGMFadeStopCoroutine = StartCoroutine(OnFadeStop(BGMAudioSource, fadeTime));
         }
 
         /// <summary>
