@@ -211,9 +211,8 @@ namespace Brimelin.Manager
             SoundClipClass clipClass = m_SoundDic[type];
             foreach (AudioSource seSource in SEAudioSourceList)
             {
-                // Only the first source whose clip name matches is faded, whether or not it is
-                // still playing.
-                if (seSource.clip.name == clipClass.Clip.name)
+                // Only the first playing source whose clip name matches is faded.
+                if (seSource.isPlaying && seSource.clip.name == clipClass.Clip.name)
                 {
                     StartCoroutine(OnFadeStop(seSource, fadeTime));
                     break;
