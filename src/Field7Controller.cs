@@ -92,6 +92,9 @@ public class Field7Controller : BaseFieldMonoBehaviour
                 // from 1. A name such as "Trigger3" gives slot 2, so only names ending in 1 to 9
                 // work.
                 int no = int.Parse(triggerEventGO.name.Substring((triggerEventGO.name.Length - 1), 1)) - 1;
+                // Puts the last swapped pair on its slots, in case its tween is still running.
+                PuzzleList[PuzzleNoList[rightNo]].localPosition = PuzzleLocPosList[rightNo];
+                PuzzleList[PuzzleNoList[leftNo]].localPosition = PuzzleLocPosList[leftNo];
                 // Swaps the two neighbours of the tapped slot, wrapping at both ends. With 4
                 // slots, tapping slot 0 swaps slots 3 and 1.
                 leftNo = no > 0 ? no - 1 : PuzzleNoList.Length - 1;
@@ -104,7 +107,7 @@ public class Field7Controller : BaseFieldMonoBehaviour
                 tempNo2 = PuzzleNoList[rightNo];
                 PuzzleNoList[leftNo] = tempNo2;
                 PuzzleNoList[rightNo] = tempNo;
-                // A tap during a running tween restarts it from the new layout.
+                // A tap during a running tween starts the new pair's tween from the start.
                 moveDeltaTime = 0;
                 isPuzzleChanged = true;
 

@@ -191,6 +191,10 @@ namespace Tests
             Func<int[]> slots = () => Enumerable.Range(0, 3).Select(slot => Enumerable.Range(0, 3).Single(t => Mathf.Abs(Game.Find<Transform>("Tile" + t).localPosition.x - 2f * slot) < 0.01f)).ToArray();
             if (slots().SequenceEqual(new[] { 0, 1, 2 })) TapSlot(0);
             Assert.False(doorR.GetCurrentAnimatorStateInfo(0).IsName("DoorOpen"));
+            // A tap while a swap still moves puts that swap's tiles on their slots first.
+            Game.MoveTo("Slot1");
+            Game.Tap();
+            TapSlot(1);
             for (int[] order = slots(); !order.SequenceEqual(new[] { 0, 1, 2 }); order = slots())
             {
                 // Tapping a cushion swaps the tiles of the two other slots.
