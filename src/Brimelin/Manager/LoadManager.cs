@@ -114,10 +114,10 @@ namespace Brimelin.Manager{
 			// reaches the indexer and throws.
 			if(!m_TextDic.ContainsKey(word)){
 				m_TextDic = new Dictionary<string, string>();
-				string[] splitStr = OnGetJsonByJsonType(JsonEnum.TEXT).Split('\n');
+				string[] splitStr = OnGetJsonByJsonType(JsonEnum.TEXT).Split(new char[]{'\n'}, System.StringSplitOptions.RemoveEmptyEntries);
 				for(int i = 0 ; i < splitStr.Length ; i++){
-					// Each line is key TAB value; a line without a tab, including a trailing empty
-					// line, throws on index 1, and a repeated key makes Add throw.
+					// Each line is key TAB value; empty lines are skipped, a line without a tab
+					// throws on index 1, and a repeated key makes Add throw.
 					string[] splitStr2 = splitStr[i].Split('\t');
 					m_TextDic.Add(splitStr2[0],splitStr2[1]);
 				}
