@@ -52,13 +52,13 @@ namespace Brimelin.Manager
         /// <param name="type"></param>
         public void OnSwitchScene(SceneSwitchAnimationEnum type)
         {
-            // Without a fade, the flag is set as soon as the load starts, so waiting callbacks can
-            // run before the new scene is active.
+            // Without a fade, the flag is set once the load has ended, so waiting callbacks run
+            // after the new scene is active.
             if (type == SceneSwitchAnimationEnum.NONE)
             {
                 // 演出無し
-                StartCoroutine(I.LoadSwitchCoreData());
-                IsSwitchAnimationEnded = true;
+                IsSwitchAnimationEnded = false;
+                StartCoroutine(I.LoadSwitchCoreDataAndEnd());
             }
             else
             {
@@ -118,6 +118,15 @@ namespace Brimelin.Manager
                     }
                     break;
             }
+        }
+
+        /// <summary>
+        /// 演出なしのシーン遷移、終了でフラグを立てる
+        /// </summary>
+        private IEnumerator LoadSwitchCoreDataAndEnd()
+        {
+            yield return I.LoadSwitchCoreData();
+            IsSwitchAnimationEnded = true;
         }
 
         /// <summary>
