@@ -100,12 +100,8 @@ public class Field7Controller : BaseFieldMonoBehaviour
                 leftNo = no > 0 ? no - 1 : PuzzleNoList.Length - 1;
                 rightNo = no + 1 < PuzzleNoList.Length ? no + 1 : 0;
 
-                int tempNo = 0;
-                int tempNo2 = 0;
-
-                tempNo = PuzzleNoList[leftNo];
-                tempNo2 = PuzzleNoList[rightNo];
-                PuzzleNoList[leftNo] = tempNo2;
+                int tempNo = PuzzleNoList[leftNo];
+                PuzzleNoList[leftNo] = PuzzleNoList[rightNo];
                 PuzzleNoList[rightNo] = tempNo;
                 // A tap during a running tween starts the new pair's tween from the start.
                 moveDeltaTime = 0;

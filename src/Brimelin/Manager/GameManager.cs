@@ -50,8 +50,7 @@ namespace Brimelin.Manager
             if (GameEventHistory == null) { GameEventHistory = new Enum.GameEventEnum[10]; }
             for (int i = GameEventHistory.Length - 1; i > 0; i--)
             {
-                var preElement = GameEventHistory[i - 1];
-                GameEventHistory[i] = preElement;
+                GameEventHistory[i] = GameEventHistory[i - 1];
             }
             GameEventHistory[0] = gameEvent;
         }
@@ -64,8 +63,7 @@ namespace Brimelin.Manager
         {
             for (int i = decreaseCount; i < GameEventHistory.Length; i++)
             {
-                var nextElement = GameEventHistory[i];
-                GameEventHistory[i - decreaseCount] = nextElement;
+                GameEventHistory[i - decreaseCount] = GameEventHistory[i];
             }
         }
     }
