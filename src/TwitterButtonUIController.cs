@@ -146,13 +146,13 @@ public class TwitterButtonUIController : MonoBehaviour
                     // ツイートで鍵を取得済みなら何もしない
                     if (DataManager.IsGettedKeyByTweet) return;
                     GetComponent<Animation>().Play("BtnClick");
-                    ComposeEvent = new System.Action<TwitterSession>(HintTweetComposeEvent);
+                    ComposeEvent = HintTweetComposeEvent;
                 }
                 break;
             case GameEventEnum.ENDING:
                 {
                     GetComponent<Animation>().Play("BtnClick");
-                    ComposeEvent = new System.Action<TwitterSession>(EndingTweetComposeEvent);
+                    ComposeEvent = EndingTweetComposeEvent;
                 }
                 break;
         }

@@ -80,7 +80,7 @@ namespace Brimelin.Manager
             float targetAspect = aspect.y / aspect.x;
 
             // 現在のアスペクト比計算
-            float windowAspect = (float)Screen.height / (float)Screen.width;
+            float windowAspect = (float)Screen.height / Screen.width;
 
             // 比較
             if (targetAspect > windowAspect)

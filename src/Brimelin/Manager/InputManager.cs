@@ -21,7 +21,7 @@ namespace Brimelin.Manager{
 		private void InputPlayerUpdate(){
 			switch(Utility.GetTouchInfo){
 			case Utility.TouchInfo.Began:
-				m_InputBasePosition = (Vector2)Utility.GetTouchPosition;
+				m_InputBasePosition = Utility.GetTouchPosition;
 				m_AddCurrentDistance = Vector2.zero;
 				m_TouchBeganTime = Time.realtimeSinceStartup;
 				m_IsVirginMove = true;
@@ -50,7 +50,7 @@ namespace Brimelin.Manager{
 			if(m_IsTouchIng){
 				// The base position moves to the current touch after each crossing, so direction
 				// is measured per step of JUDGE_INPUT_DISTANCE, not from the touch start.
-				if(Vector2.Distance(m_InputBasePosition,(Vector2)Utility.GetTouchPosition) > Config.JUDGE_INPUT_DISTANCE){
+				if(Vector2.Distance(m_InputBasePosition,Utility.GetTouchPosition) > Config.JUDGE_INPUT_DISTANCE){
 					m_AddCurrentDistance = Vector2.zero;
 					Vector2 input = (Vector2)Utility.GetTouchPosition - m_InputBasePosition;
 					// A 0.5 threshold on a unit vector means about 60 degrees either side of an
@@ -70,12 +70,12 @@ namespace Brimelin.Manager{
 					}else if(input.normalized.y <= -0.5f){
 						m_AddCurrentDistance += Vector2.down;
 					}
-					m_InputBasePosition = (Vector2)Utility.GetTouchPosition;
+					m_InputBasePosition = Utility.GetTouchPosition;
 					m_IsVirginMove = false;
 				}
 
 				if(GameManager.MainSceneData != null && GameManager.MainSceneData.PlayerCtrl != null){
-					GameManager.MainSceneData.PlayerCtrl.OnAddMoveNormalizedDistance((Vector3)m_AddCurrentDistance);
+					GameManager.MainSceneData.PlayerCtrl.OnAddMoveNormalizedDistance(m_AddCurrentDistance);
 				}
 			}
 		}

@@ -199,7 +199,7 @@ namespace Brimelin.Controller.UI {
 					GameManager.MainSceneData.CanvasCtrl.OnSwitchHintButtonClickEnabled(true);
 					GameManager.MainSceneData.CanvasCtrl.OnSwitchEnabledButtons(true);
 				});
-			})); ;
+			}));
 		}
 
 		public void OnClickTitle(Animation btnAnim) {

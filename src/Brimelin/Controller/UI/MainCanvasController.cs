@@ -213,7 +213,7 @@ namespace Brimelin.Controller.UI
             HowToText.color = Utility.Alpha;
             // Stopping the animation before disabling the Text keeps a running clip from showing
             // it again.
-            HowToText.GetComponent<Text>().enabled = false;
+            HowToText.enabled = false;
         }
 
         /// <summary>
@@ -285,7 +285,7 @@ namespace Brimelin.Controller.UI
 
                 // Read after the switch, so touch control is on only when the game is back in
                 // MAIN.
-                Player.IsTouchControllEnabled = GameManager.CurrentGameEvent == GameEventEnum.MAIN ? true : false;
+                Player.IsTouchControllEnabled = GameManager.CurrentGameEvent == GameEventEnum.MAIN;
                 OnSwitchUI();
             }
         }
