@@ -9,7 +9,7 @@ public class GodBkController : MonoBehaviour
     bool isMoveLeft = false;
     static float fitClamp = 0.1056f;
 
-    float initPosisionX = 0.1056f;
+    float initPosisionX = fitClamp;
 	
     // Use this for initialization
     void Start ()
