@@ -43,7 +43,7 @@ public class Field5Controller : BaseFieldMonoBehaviour
     /// Static, so the step count survives scene reloads while moving from room to room.
     /// </summary>
     private static int CurrentFieldDataNo;
-    private bool m_IsRightIsCurrect = false;
+    private bool m_IsRightCorrect = false;
     private bool isCalledEndFalling = false;
     
     private void Start()
@@ -93,7 +93,7 @@ public class Field5Controller : BaseFieldMonoBehaviour
 
                 // A correct pick moves to the next step and wraps after the last one. A wrong pick
                 // restarts at step 0.
-                if (isRight == m_IsRightIsCurrect)
+                if (isRight == m_IsRightCorrect)
                 {
                     CurrentFieldDataNo++;
 
@@ -141,7 +141,7 @@ public class Field5Controller : BaseFieldMonoBehaviour
         Player.ConstraintMoveY = true;
 
         // 입장조건
-        m_IsRightIsCurrect = UnityEngine.Random.Range(0, 2) == 0;
+        m_IsRightCorrect = UnityEngine.Random.Range(0, 2) == 0;
 
         // Only the last step (index 5 of 6) leads onward. Every other correct pick leads back to
         // this same room.
@@ -167,15 +167,15 @@ public class Field5Controller : BaseFieldMonoBehaviour
         {
             // Each finger shows either its own sprite or its child sprite, never both. The correct
             // pose goes on the chosen side and the decoy on the other.
-            HandRTF.GetChild(i).GetComponent<SpriteRenderer>().enabled = m_IsRightIsCurrect ? HandDataList[CorrectNos[CurrentFieldDataNo]].FingerIsEnabled[i] : HandDataList[fakeNo].FingerIsEnabled[i];
-            HandRTF.GetChild(i).GetChild(0).GetComponent<SpriteRenderer>().enabled = m_IsRightIsCurrect ? !HandDataList[CorrectNos[CurrentFieldDataNo]].FingerIsEnabled[i] : !HandDataList[fakeNo].FingerIsEnabled[i];
-            HandLTF.GetChild(i).GetComponent<SpriteRenderer>().enabled = !m_IsRightIsCurrect ? HandDataList[CorrectNos[CurrentFieldDataNo]].FingerIsEnabled[i] : HandDataList[fakeNo].FingerIsEnabled[i];
-            HandLTF.GetChild(i).GetChild(0).GetComponent<SpriteRenderer>().enabled = !m_IsRightIsCurrect ? !HandDataList[CorrectNos[CurrentFieldDataNo]].FingerIsEnabled[i] : !HandDataList[fakeNo].FingerIsEnabled[i];
+            HandRTF.GetChild(i).GetComponent<SpriteRenderer>().enabled = m_IsRightCorrect ? HandDataList[CorrectNos[CurrentFieldDataNo]].FingerIsEnabled[i] : HandDataList[fakeNo].FingerIsEnabled[i];
+            HandRTF.GetChild(i).GetChild(0).GetComponent<SpriteRenderer>().enabled = m_IsRightCorrect ? !HandDataList[CorrectNos[CurrentFieldDataNo]].FingerIsEnabled[i] : !HandDataList[fakeNo].FingerIsEnabled[i];
+            HandLTF.GetChild(i).GetComponent<SpriteRenderer>().enabled = !m_IsRightCorrect ? HandDataList[CorrectNos[CurrentFieldDataNo]].FingerIsEnabled[i] : HandDataList[fakeNo].FingerIsEnabled[i];
+            HandLTF.GetChild(i).GetChild(0).GetComponent<SpriteRenderer>().enabled = !m_IsRightCorrect ? !HandDataList[CorrectNos[CurrentFieldDataNo]].FingerIsEnabled[i] : !HandDataList[fakeNo].FingerIsEnabled[i];
         }
 
         // A wrong side always sends the player to room "4".
-        FieldSwitcherTriggerR.NextFieldKey = m_IsRightIsCurrect ? nextFieldKey : "4";
-        FieldSwitcherTriggerL.NextFieldKey = m_IsRightIsCurrect ? "4" : nextFieldKey;
+        FieldSwitcherTriggerR.NextFieldKey = m_IsRightCorrect ? nextFieldKey : "4";
+        FieldSwitcherTriggerL.NextFieldKey = m_IsRightCorrect ? "4" : nextFieldKey;
         
         if (PlayerController.CurrentPlayerAnimType == PlayereAnimationEnum.FALLING)
         {

@@ -9,7 +9,7 @@ public class GodBkController : MonoBehaviour
     bool isMoveLeft = false;
     static float fitClamp = 0.1056f;
 
-    float initPosisionX = fitClamp;
+    float initPositionX = fitClamp;
 	
     // Use this for initialization
     void Start ()
@@ -19,9 +19,9 @@ public class GodBkController : MonoBehaviour
 
         // Starts at the edge opposite the direction of travel: +0.1056 when moving left, -0.1056
         // when moving right.
-        initPosisionX = (isMoveLeft) ? fitClamp : -fitClamp;
+        initPositionX = (isMoveLeft) ? fitClamp : -fitClamp;
 
-        transform.localPosition = new Vector3 (initPosisionX, transform.localPosition.y, transform.localPosition.z);
+        transform.localPosition = new Vector3 (initPositionX, transform.localPosition.y, transform.localPosition.z);
     }
 	
     // Update is called once per frame
@@ -34,11 +34,11 @@ public class GodBkController : MonoBehaviour
         if (isMoveLeft) {
 
             if (transform.localPosition.x <= -fitClamp) {
-                transform.localPosition = new Vector3 (initPosisionX, transform.localPosition.y, transform.localPosition.z);
+                transform.localPosition = new Vector3 (initPositionX, transform.localPosition.y, transform.localPosition.z);
             }
 
         } else if (transform.localPosition.x >= fitClamp) {
-            transform.localPosition = new Vector3 (initPosisionX, transform.localPosition.y, transform.localPosition.z);
+            transform.localPosition = new Vector3 (initPositionX, transform.localPosition.y, transform.localPosition.z);
         }
     }
 }

@@ -12,7 +12,7 @@ public class OfudaController : MonoBehaviour
     [SerializeField] ParticleSystem ChildBurningPS;
     [SerializeField] SpriteRenderer OfudaSR;
 
-    ParticleSystem.MainModule parntMainModule;
+    ParticleSystem.MainModule parentMainModule;
     ParticleSystem.MainModule childMainModule;
 
     Vector2 OfudaStartSize = new Vector2(2.1f, 0.97f);
@@ -46,7 +46,7 @@ public class OfudaController : MonoBehaviour
 
     public void OnStartBurning()
     {
-        parntMainModule = ParentBurningPS.main;
+        parentMainModule = ParentBurningPS.main;
         childMainModule = ChildBurningPS.main;
 
         // Only a fresh burn resets progress and particle sizes; a resumed burn keeps its saved
@@ -54,7 +54,7 @@ public class OfudaController : MonoBehaviour
         if (!IsBurning)
         {
             burningRatio = 0f;
-            parntMainModule.startSizeMultiplier = 1f;
+            parentMainModule.startSizeMultiplier = 1f;
             childMainModule.startSizeMultiplier = 0.3f;
         }
 
@@ -97,7 +97,7 @@ public class OfudaController : MonoBehaviour
 
             OfudaSR.size = Vector3.Lerp(OfudaStartSize, OfudaEndSize, burningRatio);
 
-            parntMainModule.startSizeMultiplier = Mathf.Lerp(1f, 0.3f, burningRatio);
+            parentMainModule.startSizeMultiplier = Mathf.Lerp(1f, 0.3f, burningRatio);
 
             childMainModule.startSizeMultiplier = Mathf.Lerp(0.3f, 0.1f, burningRatio);
         }

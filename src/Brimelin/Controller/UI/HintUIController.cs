@@ -48,7 +48,7 @@ namespace Brimelin.Controller.UI {
 		/// the panel is rebuilt.
 		/// </summary>
 		private static HintEnum m_CurrentHintStatus = HintEnum.NONE;		
-		private float showHintUpdateDetal = 0;
+		private float showHintUpdateDelta = 0;
 		/// <summary>
 		/// Counts every open since the class was loaded; only the first open plays the intro at
 		/// normal speed.
@@ -63,19 +63,19 @@ namespace Brimelin.Controller.UI {
 			if (m_CurrentHintStatus == HintEnum.SHOW_HINT_UPDATING) {
 				// Fades for about one second: alpha drops by deltaTime per frame, so a fully
 				// opaque text reaches zero near 1.0s.
-				if (showHintUpdateDetal <= 1) {
+				if (showHintUpdateDelta <= 1) {
 					for (var i = 0; i < TextList.Length; i++) {
 						// Skips texts already transparent so alpha is not pushed below zero.
 						if (TextList[i].color.a <= 0) continue;
 						TextList[i].color -= Color.black * Time.deltaTime;
 					}					
-					showHintUpdateDetal += Time.deltaTime;
+					showHintUpdateDelta += Time.deltaTime;
 				}
 				else {
 					// Once past one second, the state resets and any remaining alpha is removed in
 					// one step so every text ends at exactly zero.
 					m_CurrentHintStatus = HintEnum.NONE;
-					showHintUpdateDetal = 0;
+					showHintUpdateDelta = 0;
 					for (var i = 0; i < TextList.Length; i++) {
 						TextList[i].color -= Color.black * TextList[i].color.a;
 					}
@@ -115,26 +115,26 @@ namespace Brimelin.Controller.UI {
 		/// When the flag is false only label colours change; interactable states are left as they
 		/// are, so buttons stay locked during a hint.
 		/// </summary>
-		public void OnRefreshUI(bool changeButtonActivePersission = true) {
-			if (changeButtonActivePersission) {
+		public void OnRefreshUI(bool changeButtonActivePermission = true) {
+			if (changeButtonActivePermission) {
 				GetKeyByTweetButton.interactable = !DataManager.IsGettedKeyByTweet;
 			}
 			GetKeyByTweetButton.transform.GetChild(0).GetComponent<Text>().color = DataManager.IsGettedKeyByTweet ? Utility.Alpha + Color.black * 0.4f : Color.white;
 
 			if (DataManager.IsDisableAds) {
-				if (changeButtonActivePersission) {
+				if (changeButtonActivePermission) {
 					RemoveAdByKeyButton.interactable = false;
 				}
 				RemoveAdByKeyButton.transform.GetChild(0).GetComponent<Text>().color = Utility.Alpha + Color.black * 0.4f;
 			}
 			else {
-				if (changeButtonActivePersission) {
+				if (changeButtonActivePermission) {
 					RemoveAdByKeyButton.interactable = true;
 				}
 				RemoveAdByKeyButton.transform.GetChild(0).GetComponent<Text>().color = Color.white;
 			}
 
-			if (changeButtonActivePersission) {
+			if (changeButtonActivePermission) {
 				// Zero disables the button; the label greys only when the count is not above zero.
 				GetHintByKeyButton.interactable = DataManager.CurrentHintKeyCount != 0;
 			}
@@ -397,7 +397,7 @@ namespace Brimelin.Controller.UI {
 		private void AnimChangeKeyCountCmp() {
 			switch (m_CurrentHintStatus) {
 				case HintEnum.SHOW_HINT_WAITING:
-					showHintUpdateDetal = 0;
+					showHintUpdateDelta = 0;
 					SetHintText();
 					m_CurrentHintStatus = HintEnum.SHOW_HINT_UPDATING;
 					m_Anim.Play("HintUI@ShowHint");

@@ -167,10 +167,10 @@ namespace Brimelin.Controller.UI
         /// <summary>
         /// ヒントボタンをクリック出来るか切り替える
         /// </summary>
-        /// <param name="isCilckEnabled"></param>
-        public void OnSwitchHintButtonClickEnabled(bool isCilckEnabled)
+        /// <param name="isClickEnabled"></param>
+        public void OnSwitchHintButtonClickEnabled(bool isClickEnabled)
         {
-            if (isCilckEnabled)
+            if (isClickEnabled)
             {
                 HintButton.transform.GetChild(0).GetComponent<Text>().color = Color.white;
                 HintButton.transform.GetChild(0).GetComponent<Outline>().effectColor = Color.black;
@@ -188,7 +188,7 @@ namespace Brimelin.Controller.UI
             }
 
             // クリック出来るか切り替える
-            HintButton.interactable = isCilckEnabled;
+            HintButton.interactable = isClickEnabled;
         }
 
         /// <summary>
