@@ -35,7 +35,7 @@ public class Field6Controller : BaseFieldMonoBehaviour
         {
             // The tap trigger is matched by the name of the hand's grandparent object.
             HandList[i].TriggerParentStr = HandList[i].HandTF.parent.parent.name;
-            HandList[i].DefaultLoaclPosition = HandList[i].HandTF.localPosition;
+            HandList[i].DefaultLocalPosition = HandList[i].HandTF.localPosition;
             // Every hand starts raised 3 units above its rest position and counts as top, so the
             // count begins at HandList.Length.
             HandList[i].HandTF.localPosition += Vector3.up * 3f; 
@@ -252,13 +252,13 @@ public class Field6Controller : BaseFieldMonoBehaviour
                 HandList[i].MoveDeltaTimeY += Time.deltaTime;
 
                 // Rises along the curve over 1 second, up to 3 units above rest.
-                HandList[i].HandTF.localPosition = HandList[i].DefaultLoaclPosition + Vector3.up * HandAnimCurve.Evaluate(HandList[i].MoveDeltaTimeY) * 3f;
+                HandList[i].HandTF.localPosition = HandList[i].DefaultLocalPosition + Vector3.up * HandAnimCurve.Evaluate(HandList[i].MoveDeltaTimeY) * 3f;
 
                 if (HandList[i].MoveDeltaTimeY >= 1f)
                 {
                     HandList[i].MoveDeltaTimeY = 0f;
                     HandList[i].IsPositionTop = true;
-                    HandList[i].HandTF.localPosition = HandList[i].DefaultLoaclPosition + Vector3.up * 3f;
+                    HandList[i].HandTF.localPosition = HandList[i].DefaultLocalPosition + Vector3.up * 3f;
                     HandTopPositionCount++;
 
                     // Solved when 7 hands are raised at once. With fewer than 7 entries in
@@ -279,14 +279,14 @@ public class Field6Controller : BaseFieldMonoBehaviour
 
                 // Mirrors the rise by evaluating the curve at 1 - t. Hands still mid-rise are not
                 // lowered.
-                HandList[i].HandTF.localPosition = HandList[i].DefaultLoaclPosition + Vector3.up * HandAnimCurve.Evaluate(1 - HandList[i].MoveDeltaTimeY) * 3f;
+                HandList[i].HandTF.localPosition = HandList[i].DefaultLocalPosition + Vector3.up * HandAnimCurve.Evaluate(1 - HandList[i].MoveDeltaTimeY) * 3f;
                 
                 if (HandList[i].MoveDeltaTimeY >= 1f)
                 {
                     HandList[i].IsTaped = false;
                     HandList[i].IsPositionTop = false;
                     HandList[i].MoveDeltaTimeY = 0f;
-                    HandList[i].HandTF.localPosition = HandList[i].DefaultLoaclPosition;
+                    HandList[i].HandTF.localPosition = HandList[i].DefaultLocalPosition;
                     HandTopPositionCount--;
                 }
             }

@@ -17,7 +17,7 @@ namespace Brimelin.Class
         [HideInInspector]
         public string TriggerParentStr;
         [HideInInspector]
-        public Vector3 DefaultLoaclPosition;
+        public Vector3 DefaultLocalPosition;
         [HideInInspector]
         public float MoveDeltaTimeY;
         [HideInInspector]

@@ -23,7 +23,7 @@ namespace Brimelin.Manager
             HOW_TO_JUMP,
         }
 
-        private enum SysteDataKeyEnum
+        private enum SystemDataKeyEnum
         {
             DISABLE_ADS,
             CURRENT_HINT_KEY_COUNT,
@@ -53,11 +53,11 @@ namespace Brimelin.Manager
         {
             get
             {
-                return Tool.PlayerPrefs.GetBool(SysteDataKeyEnum.DISABLE_ADS.ToString(), false);
+                return Tool.PlayerPrefs.GetBool(SystemDataKeyEnum.DISABLE_ADS.ToString(), false);
             }
             set
             {
-                Tool.PlayerPrefs.SetBool(SysteDataKeyEnum.DISABLE_ADS.ToString(), value);
+                Tool.PlayerPrefs.SetBool(SystemDataKeyEnum.DISABLE_ADS.ToString(), value);
                 Tool.PlayerPrefs.Flush();
             }
         }
@@ -66,13 +66,13 @@ namespace Brimelin.Manager
         {
             get
             {
-                return Tool.PlayerPrefs.GetBool(SysteDataKeyEnum.FUNDRAISING_BOUGHT.ToString(), false);
+                return Tool.PlayerPrefs.GetBool(SystemDataKeyEnum.FUNDRAISING_BOUGHT.ToString(), false);
             }
             set
             {
                 if (value)
                 {
-                    Tool.PlayerPrefs.SetBool(SysteDataKeyEnum.FUNDRAISING_BOUGHT.ToString(), value);
+                    Tool.PlayerPrefs.SetBool(SystemDataKeyEnum.FUNDRAISING_BOUGHT.ToString(), value);
                     Tool.PlayerPrefs.Flush();
                 }
             }
@@ -82,11 +82,11 @@ namespace Brimelin.Manager
         {
             get
             {
-                return Tool.PlayerPrefs.GetBool(SysteDataKeyEnum.GETTED_HINT_KEY_BY_TWEET.ToString(), false);
+                return Tool.PlayerPrefs.GetBool(SystemDataKeyEnum.GETTED_HINT_KEY_BY_TWEET.ToString(), false);
             }
             set
             {
-                Tool.PlayerPrefs.SetBool(SysteDataKeyEnum.GETTED_HINT_KEY_BY_TWEET.ToString(), value);
+                Tool.PlayerPrefs.SetBool(SystemDataKeyEnum.GETTED_HINT_KEY_BY_TWEET.ToString(), value);
                 Tool.PlayerPrefs.Flush();
             }
         }
@@ -95,11 +95,11 @@ namespace Brimelin.Manager
         {
             get
             {
-                return Tool.PlayerPrefs.GetBool(SysteDataKeyEnum.CREATED_SHARE_IMAGE.ToString(), false);
+                return Tool.PlayerPrefs.GetBool(SystemDataKeyEnum.CREATED_SHARE_IMAGE.ToString(), false);
             }
             set
             {
-                Tool.PlayerPrefs.SetBool(SysteDataKeyEnum.CREATED_SHARE_IMAGE.ToString(), value);
+                Tool.PlayerPrefs.SetBool(SystemDataKeyEnum.CREATED_SHARE_IMAGE.ToString(), value);
                 Tool.PlayerPrefs.Flush();
             }
         }
@@ -108,11 +108,11 @@ namespace Brimelin.Manager
         {
             get
             {
-                return Tool.PlayerPrefs.GetInt(SysteDataKeyEnum.CURRENT_HINT_KEY_COUNT.ToString());
+                return Tool.PlayerPrefs.GetInt(SystemDataKeyEnum.CURRENT_HINT_KEY_COUNT.ToString());
             }
             set
             {
-                Tool.PlayerPrefs.SetInt(SysteDataKeyEnum.CURRENT_HINT_KEY_COUNT.ToString(), value);
+                Tool.PlayerPrefs.SetInt(SystemDataKeyEnum.CURRENT_HINT_KEY_COUNT.ToString(), value);
                 Tool.PlayerPrefs.Flush();
             }
         }

@@ -7,7 +7,7 @@ namespace Brimelin.Manager{
 		/// <summary>
 		/// Set only while the latest step leaned left or right; cleared on Began and Ended.
 		/// </summary>
-		public bool IsToucinghHorizontal{ get; private set; }
+		public bool IsTouchingHorizontal{ get; private set; }
 		private Vector2 m_InputBasePosition;
 		private Vector2 m_AddCurrentDistance;
 		private float m_TouchBeganTime;
@@ -25,7 +25,7 @@ namespace Brimelin.Manager{
 				m_AddCurrentDistance = Vector2.zero;
 				m_TouchBeganTime = Time.realtimeSinceStartup;
 				m_IsVirginMove = true;
-				IsToucinghHorizontal = false;
+				IsTouchingHorizontal = false;
 				m_IsTouchIng = true;
 				break;
 			case Utility.TouchInfo.Ended:
@@ -40,7 +40,7 @@ namespace Brimelin.Manager{
 						GameManager.MainSceneData.PlayerCtrl.OnAddMoveEnd();
 					}
 				}
-				IsToucinghHorizontal = false;
+				IsTouchingHorizontal = false;
 				m_IsTouchIng = false;
 				break;
 			}
@@ -56,13 +56,13 @@ namespace Brimelin.Manager{
 					// A 0.5 threshold on a unit vector means about 60 degrees either side of an
 					// axis; a 45-degree swipe (0.707, 0.707) sets both right and up.
 					if(input.normalized.x >= 0.5f){
-						IsToucinghHorizontal = true;
+						IsTouchingHorizontal = true;
 						m_AddCurrentDistance += Vector2.right;
 					}else if(input.normalized.x <= -0.5f){
-						IsToucinghHorizontal = true;
+						IsTouchingHorizontal = true;
 						m_AddCurrentDistance += Vector2.left;
 					}else{
-						IsToucinghHorizontal = false;
+						IsTouchingHorizontal = false;
 					}
 
 					if(input.normalized.y >= 0.5f){

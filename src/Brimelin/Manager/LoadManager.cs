@@ -31,7 +31,7 @@ namespace Brimelin.Manager{
 		private static ConfigClass ConfigData{
 			get{
 				if(m_ConfigData == null){
-					string jsonStr = OnGetJsonByFineName("Config");
+					string jsonStr = OnGetJsonByFileName("Config");
 					m_ConfigData = JsonUtility.FromJson<ConfigClass>(jsonStr);
 				}
 				return m_ConfigData;
@@ -87,14 +87,14 @@ namespace Brimelin.Manager{
 					m_JsonFileNameDic.Add((JsonEnum)System.Enum.Parse(typeof(JsonEnum),ConfigData.JsonList[i].JsonEnumStr,true),ConfigData.JsonList[i].FileName);
 				}
 			}
-			return OnGetJsonByFineName(m_JsonFileNameDic[type]);
+			return OnGetJsonByFileName(m_JsonFileNameDic[type]);
 		}
 
 		/// <summary>
 		/// Resources path is relative to a Resources folder with no extension; a missing asset
 		/// leaves txtAsset null and reading text throws.
 		/// </summary>
-		public static string OnGetJsonByFineName(string jsonFileName){
+		public static string OnGetJsonByFileName(string jsonFileName){
 			string filePath = "Jsons/" + jsonFileName;
 			TextAsset txtAsset = Resources.Load(filePath) as TextAsset;
 			return txtAsset.text;
